@@ -105,14 +105,15 @@ namespace AppServer
 
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            Log("ProgramLogin", pDataIN.FirstOrDefault());
-            if (string.IsNullOrEmpty(pDataIN.FirstOrDefault() as string))
+            string login = pDataIN.FirstOrDefault() as string;
+            Log("ProgramLogin", login);
+            if (string.IsNullOrEmpty(login))
             {
                 pDataOUT = null;
                 pStError = "Usuario no valido: el usuario esta vacio";
                 return 1;
             }
-            user = (string)pDataIN[0];
+            user = login;
             pDataOUT = new object[] { user, "Bienvenido " + user, pDataIN.Length };
             pStError = "";
             return 0;
