@@ -297,14 +297,15 @@ namespace KGnFlujoBD
         }
 
         /// <summary>
-        /// Each call makes a new channel through the discovery wrapper. The old channel is neither
-        /// closed nor aborted; it is only dropped.
+        /// Each call makes a new channel through the discovery wrapper. The old channel is aborted
+        /// first, since after a dropped connection it can no longer be closed cleanly.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
 
+            if (com != null) ((IClientChannel)com).Abort();
             kdn discovery_wcf = new kdn(valueA, valueB);
             com = discovery_wcf.Channel;
         }
@@ -570,8 +571,8 @@ namespace KGnFlujoBD
         }
 
         /// <summary>
-        /// A faulted WCF channel throws on Close, so it is aborted instead. Only the current
-        /// channel is released; channels replaced by Set_Appserver are not.
+        /// A faulted WCF channel throws on Close, so it is aborted instead. Channels replaced by
+        /// Set_Appserver were already aborted there.
         /// </summary>
         public void Dispose()
         {

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using KGnFlujoBD;
@@ -137,10 +138,13 @@ public class KGnFlujoTests : IDisposable
     {
         Login("luis");
         Seed("Reconectar", new object[] { 1, "uno" });
+        ICommunicationObject dropped = (ICommunicationObject)typeof(KGnFlujo)
+            .GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(flujo);
         Reopen();
         int count;
         Records("Reconectar", null, out count);
         Assert.Equal(1, count);
+        Assert.Equal(CommunicationState.Closed, dropped.State);
         Assert.Equal(2, log.ToString().Split(new[] { "ProgramLogin(luis)" }, StringSplitOptions.None).Length - 1);
         Reopen();
         COMException e = Assert.Throws<COMException>(() => flujo.BuscarFechaServidor());
