@@ -331,7 +331,7 @@ namespace KGnFlujoBD
                 object[] pArr = (object[])p_data_in;
                 object[] pArrOUT = null;
                 int result = com.ProgramLogin(pArr, out pArrOUT, out p_txtError);
-                p_data_out = (object)pArrOUT;
+                p_data_out = pArrOUT;
                 return result;
             }
             catch (FaultException e)
@@ -378,7 +378,7 @@ namespace KGnFlujoBD
                 int pStError = 0;
                 arrIN = pDI;
                 pStError = com.Generic(arrIN, out arrOUT);
-                pDataOUT = (object)arrOUT;
+                pDataOUT = arrOUT;
                 return pStError;
             }
             catch (FaultException e)
@@ -457,7 +457,7 @@ namespace KGnFlujoBD
                 object[] pArrProgramaL = (object[])pArrPrograma;
                 object[] pArrProgramaOut = null;
                 com.BuscarPathProgramaArreglo(pArrProgramaL, pStParams, pStTipUsua, pStCodUsua, out pArrProgramaOut);
-                pDataOUT = (object)pArrProgramaOut;
+                pDataOUT = pArrProgramaOut;
             }
            catch (FaultException e)
             {
@@ -539,7 +539,7 @@ namespace KGnFlujoBD
                 object[] pArrProgramaL = (object[])pDataIN;
                 object[] pArrProgramaOut = null;
                 int pStLog = com.EjecutarSQL(pArrProgramaL, out pArrProgramaOut, out pStError);
-                pDataOUT = (object)pArrProgramaOut;
+                pDataOUT = pArrProgramaOut;
                 return pStLog;
             }
             catch (FaultException e)
@@ -552,7 +552,7 @@ namespace KGnFlujoBD
                 object[] pArrProgramaL = (object[])pDataIN;
                 object[] pArrProgramaOut = null;
                 int pStLog = com.EjecutarSQL(pArrProgramaL, out pArrProgramaOut, out pStError);
-                pDataOUT = (object)pArrProgramaOut;
+                pDataOUT = pArrProgramaOut;
                 return pStLog;
             }
             catch (System.TimeoutException)
@@ -561,7 +561,7 @@ namespace KGnFlujoBD
                 object[] pArrProgramaL = (object[])pDataIN;
                 object[] pArrProgramaOut = null;
                 int pStLog = com.EjecutarSQL(pArrProgramaL, out pArrProgramaOut, out pStError);
-                pDataOUT = (object)pArrProgramaOut;
+                pDataOUT = pArrProgramaOut;
                 return pStLog;
             }
             catch (Exception e)
