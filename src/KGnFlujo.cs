@@ -153,8 +153,7 @@ namespace KGnFlujoBD
 
             try
             {
-                object val = com.AS_DataRequest(ProviderName, pDataIn);
-                return val;
+                return com.AS_DataRequest(ProviderName, pDataIn);
             }
             catch (FaultException e)
             {
@@ -163,8 +162,7 @@ namespace KGnFlujoBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object val = com.AS_DataRequest(ProviderName, pDataIn);
-                return val;
+                return com.AS_DataRequest(ProviderName, pDataIn);
             }
             catch (System.TimeoutException e)
             {
@@ -306,8 +304,7 @@ namespace KGnFlujoBD
             g_valueB = valueB;
 
             if (com != null) ((IClientChannel)com).Abort();
-            kdn discovery_wcf = new kdn(valueA, valueB);
-            com = discovery_wcf.Channel;
+            com = new kdn(valueA, valueB).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -373,11 +370,8 @@ namespace KGnFlujoBD
             else pDI = (object[])pDataIN;
             try
             {
-                object[] arrIN = null;
                 object[] arrOUT = null;
-                int pStError = 0;
-                arrIN = pDI;
-                pStError = com.Generic(arrIN, out arrOUT);
+                int pStError = com.Generic(pDI, out arrOUT);
                 pDataOUT = arrOUT;
                 return pStError;
             }
@@ -482,8 +476,7 @@ namespace KGnFlujoBD
             try
             {
                 object[] pArrPath = (object[])pDataIN;
-                int result = com.GenerarRMT(pArrPath);
-                return result;
+                return com.GenerarRMT(pArrPath);
             }
             catch (FaultException e)
             {
