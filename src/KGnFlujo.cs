@@ -371,9 +371,9 @@ namespace KGnFlujoBD
             try
             {
                 object[] arrOUT = null;
-                int pStError = com.Generic(pDI, out arrOUT);
+                int result = com.Generic(pDI, out arrOUT);
                 pDataOUT = arrOUT;
-                return pStError;
+                return result;
             }
             catch (FaultException e)
             {
@@ -531,9 +531,9 @@ namespace KGnFlujoBD
             {
                 object[] pArrProgramaL = (object[])pDataIN;
                 object[] pArrProgramaOut = null;
-                int pStLog = com.EjecutarSQL(pArrProgramaL, out pArrProgramaOut, out pStError);
+                int result = com.EjecutarSQL(pArrProgramaL, out pArrProgramaOut, out pStError);
                 pDataOUT = pArrProgramaOut;
-                return pStLog;
+                return result;
             }
             catch (FaultException e)
             {
@@ -544,18 +544,18 @@ namespace KGnFlujoBD
                 InicializaServer();
                 object[] pArrProgramaL = (object[])pDataIN;
                 object[] pArrProgramaOut = null;
-                int pStLog = com.EjecutarSQL(pArrProgramaL, out pArrProgramaOut, out pStError);
+                int result = com.EjecutarSQL(pArrProgramaL, out pArrProgramaOut, out pStError);
                 pDataOUT = pArrProgramaOut;
-                return pStLog;
+                return result;
             }
             catch (System.TimeoutException)
             {
                 InicializaServer();
                 object[] pArrProgramaL = (object[])pDataIN;
                 object[] pArrProgramaOut = null;
-                int pStLog = com.EjecutarSQL(pArrProgramaL, out pArrProgramaOut, out pStError);
+                int result = com.EjecutarSQL(pArrProgramaL, out pArrProgramaOut, out pStError);
                 pDataOUT = pArrProgramaOut;
-                return pStLog;
+                return result;
             }
             catch (Exception e)
             {
